@@ -234,8 +234,17 @@ namespace Spotter
                 string l_lon_sec = editor_sec_lon.Text;
 
                 //Перевод в принятое для навигации кол-во радиан
-                double l_latitude = (Convertor.DegtoDec(l_lat_deg, l_lat_min, l_lat_sec) / RADTODEG);//Перевод в радианы
-                double l_longitude = (Convertor.DegtoDec(l_lon_deg, l_lon_min, l_lon_sec) / RADTODEG);
+                double l_latitude = Convertor.DegtoDec(l_lat_deg, l_lat_min, l_lat_sec);
+                double l_longitude = Convertor.DegtoDec(l_lon_deg, l_lon_min, l_lon_sec);
+
+                //Защита от не введения хотя бы одной e
+                if (l_latitude == -1000 || l_longitude == -1000)
+                {
+                    return;
+                }
+
+                l_latitude /= RADTODEG;//Перевод в радианы
+                l_longitude /= RADTODEG;
                 double l_height = 0.0;//пока была только решена задачи перехода с эпохи 2000  на 06.04.2019
 
                 PointGeo p1 = new PointGeo(l_latitude, l_longitude, l_height);//радианы
@@ -256,12 +265,6 @@ namespace Spotter
                     longitude = 180;
                 else if (longitude < -180)
                     longitude = -180;
-
-                //Защита от не введения хотя бы одной e
-                if (latitude == -1000 || longitude == -1000)
-                {
-                    return;
-                }
 
                 // Index 0 means north or east and gives a positive value. Anything else forces the
                 // value negative, whatever sign the transform produced.

@@ -5,9 +5,16 @@ using Xamarin.CommunityToolkit.Effects;
 
 namespace Spotter
 {
-    [System.ComponentModel.DesignTimeVisible(false)]
     public partial class MainPage : ContentPage
     {
+        private RelativeLayout stacklayout_up;
+        private Grid grid_mid;
+        private Map mapView;
+        private Button button_sup, button_gun, button_aim, button_exp, button_tmr;
+        private Label label_bearing, label_mag_err, label_sup, label_miss, label_corr, label_time, label_coord;
+        private Editor editor_mag_err;
+        private Image cross_img;
+
         /// <summary>
         /// Builds the page in code; later views are added later, so they draw on top.
         /// </summary>
@@ -29,7 +36,7 @@ namespace Spotter
                     double factor = widthFactor.Value;
                     RelativeLayout.SetWidthConstraint(view, Constraint.RelativeToParent(parent => parent.Width * factor));
                 }
-                stacklayout_up.Children.Add(view);
+                ((System.Collections.Generic.IList<View>)stacklayout_up.Children).Add(view);
             }
 
             Button CreateButton(string text, string color, double width)

@@ -114,7 +114,7 @@ namespace Spotter
 
             PZ90SK42 = new WCS(A_ZtoK, B_ZtoK, S_ZtoK);
 
-            cross_img.Source = ImageSource.FromResource("Spotter.Img.cross.png", null);
+            cross_img.Source = ImageSource.FromResource("Spotter.Img.cross.png");
 
             // Долгое нажатие _gun, удаление выбранного орудия
             gunLongPress = new Command(() =>
