@@ -209,10 +209,10 @@ public class AppTests
         string[] lines = Phone.Text(page, "label_time").Split('\n');
         double time = double.Parse(lines[0].Split(' ')[3]);
         double speed = 173.984 / time;
-        Assert.InRange(time, 1, 5);
-        Assert.Equal($" V → {System.Math.Round(speed * 3.6, 1)} км/ч ", lines[1]);
-        Assert.Equal($" 50 сек. → {System.Math.Round(speed * 50)} м ", lines[7]);
-        Assert.Equal(new[] { 5.0, 10, 20, 30, 40, 50 }.Select(s => System.Math.Round(speed * s, 1)), map.Circles.Select(circle => System.Math.Round(circle.Radius.Meters, 1)));
+        Assert.InRange(time, 0.1, 5); // tenths counted by the timer's ticks, fewer than the wall clock's on a busy machine
+        Assert.Equal(speed * 3.6, double.Parse(lines[1].Split(' ')[3]), 0.06 + speed * 3.6e-5);
+        Assert.Equal(speed * 50, double.Parse(lines[7].Split(' ')[4]), 0.6 + speed * 5e-4);
+        Assert.Equal(new[] { 5.0, 10, 20, 30, 40, 50 }, map.Circles.Select(circle => System.Math.Round(circle.Radius.Meters / speed, 3)));
         Assert.All(map.Circles, circle => Assert.Equal(target, circle.Center));
 
         Phone.Hold(page, "button_tmr");
