@@ -211,7 +211,7 @@ namespace Spotter
                 azimuth = Math.Round(Convert.ToDouble(editor_azim.Text), 1);
                 // Конвертирование Азимута в кольцевую, при вводе значений за пределами 0-360
                 if (azimuth >= 360 || azimuth <= -360)
-                    azimuth = 0;
+                    azimuth = (azimuth % 360 + 360) % 360;
                 if (azimuth < 0)
                     azimuth = 360 + azimuth;
             }

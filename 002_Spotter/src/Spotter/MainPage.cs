@@ -99,10 +99,11 @@ namespace Spotter
                 // Получить направление и дистанцию на корригированной цель
                 var _korig2 = BRIRERA.Navigate.Koriolis(_gun, _aim, list_fly_time[num_gun_act]);
                 // Course and Heading return radians and are turned into degrees before the
-                // magnetic error, in degrees, is taken away. The result is rounded to 0.01°.
+                // magnetic error, in degrees, is taken away. The result is rounded to 0.01° and
+                // wrapped into [0, 360).
                 var pe_kurs2 = Math.Round(BRIRERA.Navigate.Course(_gun, _korig2) * 57.2957795130823 - mag_err_curr, 2);
                 var pe_head2 = Math.Round(BRIRERA.Navigate.Heading(_gun, _korig2) * 57.2957795130823 - mag_err_curr, 2);
-                if (pe_kurs2 == 360) pe_kurs2 = 0;
+                pe_kurs2 = Math.Round((pe_kurs2 + 360) % 360, 2);
                 var pe_dist2 = Math.Round(BRIRERA.Navigate.Distance(_gun, _korig2), 0);
 
                 // Параметры поправки
@@ -144,7 +145,7 @@ namespace Spotter
                 // Получить направление и дистанцию на корригированной цель
                 var pe_kurs2 = Math.Round(BRIRERA.Navigate.Course(_gun, _korig1) * 57.2957795130823 - mag_err_curr, 2);
                 var pe_head2 = Math.Round(BRIRERA.Navigate.Heading(_gun, _korig1) * 57.2957795130823 - mag_err_curr, 2);
-                if (pe_kurs2 == 360) pe_kurs2 = 0;
+                pe_kurs2 = Math.Round((pe_kurs2 + 360) % 360, 2);
                 var pe_dist2 = Math.Round(BRIRERA.Navigate.Distance(_gun, _korig1), 0);
 
                 // Вынос на север [округлить без дес.знака]
@@ -210,7 +211,7 @@ namespace Spotter
                 var _korig2 = BRIRERA.Navigate.Koriolis(_gun, _aim, list_fly_time[num_gun_act]);
                 var pe_kurs2 = Math.Round(BRIRERA.Navigate.Course(_gun, _korig2) * 57.2957795130823 - mag_err_curr, 2);
                 var pe_head2 = Math.Round(BRIRERA.Navigate.Heading(_gun, _korig2) * 57.2957795130823 - mag_err_curr, 2);
-                if (pe_kurs2 == 360) pe_kurs2 = 0;
+                pe_kurs2 = Math.Round((pe_kurs2 + 360) % 360, 2);
                 var pe_dist2 = Math.Round(BRIRERA.Navigate.Distance(_gun, _korig2), 0);
 
                 // Параметры наблюдателя
@@ -276,7 +277,7 @@ namespace Spotter
                 // Параметры корректуры    
                 var pe_kurs2 = Math.Round(BRIRERA.Navigate.Course(_gun, _korig1) * 57.2957795130823 - mag_err_curr, 2);
                 var pe_head2 = Math.Round(BRIRERA.Navigate.Heading(_gun, _korig1) * 57.2957795130823 - mag_err_curr, 2);
-                if (pe_kurs2 == 360) pe_kurs2 = 0;
+                pe_kurs2 = Math.Round((pe_kurs2 + 360) % 360, 2);
                 var pe_dist2 = Math.Round(BRIRERA.Navigate.Distance(_gun, _korig1), 0);
 
                 // Параметры дистанции

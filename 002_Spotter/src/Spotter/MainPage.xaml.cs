@@ -357,11 +357,13 @@ namespace Spotter
         private void Timer_spd_Elapsed(object sender, ElapsedEventArgs e)
         {
             // The Elapsed event fires every 100 ms on a thread-pool thread, so time counts tenths
-            // of a second. The label can only be updated through the main thread.
-            time = time + 0.1;
-
+            // of a second. Time and the label are changed on the main thread only, and a tick that
+            // comes after the stop is dropped.
             Device.BeginInvokeOnMainThread(() =>
             {
+                if (timermode)
+                    return;
+                time = time + 0.1;
                 label_time.Text = " Время → " + Convert.ToString(Math.Round(time, 1)) + " cек.";
             });
         }
