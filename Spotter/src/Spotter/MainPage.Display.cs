@@ -24,7 +24,7 @@ namespace Spotter
             // Shows the current magnetic error in degree form on every refresh, even when no block
             // below matches.
             editor_mag_err.Text = BRIRERA.Convertor.DectoDeg(mag_err_curr);
-            var out0 = "\n Ам » ";
+            var out_am = "\n Ам » ";
             #endregion
 
             #region Решение
@@ -115,7 +115,7 @@ namespace Spotter
                 // Вывод окно
                 var _str = $"{list_gun[num_gun_act].Label}"
                     + $" (время полета {list_fly_time[num_gun_act]} сек.)"
-                    + $"{out0}{pe_kurs2}° │ {pe_head2}° {BRIRERA.Convertor.ToThousand(pe_head2)} │ Дальность {pe_dist2}м "
+                    + $"{out_am}{pe_kurs2}° │ {pe_head2}° {BRIRERA.Convertor.ToThousand(pe_head2)} │ Дальность {pe_dist2}м "
                     + $"\n ОН = {BRIRERA.Convertor.ToThousand(main_dir)} » {pe_popr}° {BRIRERA.Convertor.ToThousand(pe_popr)}";
                 label_sup.Text = _str;
                 label_miss.Text = $" -//- ";
@@ -154,14 +154,14 @@ namespace Spotter
                 var r_v = Math.Round(dist * Math.Sin(r_am), 0); /*10. Формула выноса*/
 
                 // Параметры поправки к разрыву
-                var var_pe_head = BRIRERA.Navigate.Heading(_gun, _exp) * 57.2957795130823;
+                var gun_exp_head = BRIRERA.Navigate.Heading(_gun, _exp) * 57.2957795130823;
                 // Both headings are in degrees without the magnetic error. The error would cancel
                 // in the difference anyway.
                 var pe_head1 = BRIRERA.Navigate.Heading(_gun, _korig1) * 57.2957795130823;
                 var gun_exp_dist = Math.Round(BRIRERA.Navigate.Distance(_gun, _exp), 0);
                 // The value is rounded before it is wrapped, and line 167 uses its sign. Zero or
                 // above is shown as Право, below zero as Лево.
-                var pe_popr_exp = Math.Round(pe_head1 - var_pe_head, 2);
+                var pe_popr_exp = Math.Round(pe_head1 - gun_exp_head, 2);
                 if (pe_popr_exp > 180) { pe_popr_exp = pe_popr_exp - 360; } else if (pe_popr_exp <= -180) { pe_popr_exp = pe_popr_exp + 360; }
 
                 // Параметры поправки
@@ -175,7 +175,7 @@ namespace Spotter
                 // Вывод окно
                 var _str = $"{list_gun[num_gun_act].Label}"
                     + $" (время полета {list_fly_time[num_gun_act]} сек.)"
-                    + $"{out0}{pe_kurs2}° │ {pe_head2}° {BRIRERA.Convertor.ToThousand(pe_head2)} │ Дальность {pe_dist2}м "
+                    + $"{out_am}{pe_kurs2}° │ {pe_head2}° {BRIRERA.Convertor.ToThousand(pe_head2)} │ Дальность {pe_dist2}м "
                     + $"\n ОН = {BRIRERA.Convertor.ToThousand(main_dir)} » {pe_popr}° {BRIRERA.Convertor.ToThousand(pe_popr)}";
                 label_sup.Text = _str;
 
@@ -215,10 +215,10 @@ namespace Spotter
                 var pe_dist2 = Math.Round(BRIRERA.Navigate.Distance(_gun, _korig2), 0);
 
                 // Параметры наблюдателя
-                var unknow_head = BRIRERA.Navigate.Heading(_gun, _sup) * 57.2957795130823;  // Точный КОП наблюдателя от батареи в динах и град.                
+                var gun_sup_head = BRIRERA.Navigate.Heading(_gun, _sup) * 57.2957795130823;  // Точный КОП наблюдателя от батареи в динах и град.                
                 // The angle at the battery between the line to the observer and the line to the
                 // corrected target, wrapped to (-180, 180] at line 191.
-                var sup_head = Math.Round((BRIRERA.Navigate.Heading(_gun, _korig2) * 57.2957795130823) - unknow_head, 2);                     // КОП наблюдателя от батареи в град. ПРЯМОЙ
+                var sup_head = Math.Round((BRIRERA.Navigate.Heading(_gun, _korig2) * 57.2957795130823) - gun_sup_head, 2);                     // КОП наблюдателя от батареи в град. ПРЯМОЙ
                 if (sup_head > 180) { sup_head = sup_head - 360; } else if (sup_head <= -180) { sup_head = sup_head + 360; }
 
                 // Результативная поправка
@@ -229,7 +229,7 @@ namespace Spotter
                 // Вывод окно
                 var _str = $"{list_gun[num_gun_act].Label}"
                     + $" (время полета {list_fly_time[num_gun_act]} сек.)"
-                    + $"{out0}{pe_kurs2}° │ {pe_head2}° {BRIRERA.Convertor.ToThousand(pe_head2)} │ Дальность {pe_dist2}м "
+                    + $"{out_am}{pe_kurs2}° │ {pe_head2}° {BRIRERA.Convertor.ToThousand(pe_head2)} │ Дальность {pe_dist2}м "
                     + $"\n ОН = {BRIRERA.Convertor.ToThousand(main_dir)} » {pe_popr}° {BRIRERA.Convertor.ToThousand(pe_popr)}"
                     + $"\n Ор » {sup_head}° {BRIRERA.Convertor.ToThousand(sup_head)}";
                 label_sup.Text = _str;
@@ -267,12 +267,12 @@ namespace Spotter
                 var r_v = Math.Round(dist * Math.Sin(r_am), 0); /*10. Формула выноса*/
 
                 // Параметры поправки к разрыву
-                var var_u_head = BRIRERA.Navigate.Heading(_gun, _sup) * 57.2957795130823;     // Параметры наблюдателя
+                var gun_sup_head = BRIRERA.Navigate.Heading(_gun, _sup) * 57.2957795130823;     // Параметры наблюдателя
                 var head1 = BRIRERA.Navigate.Heading(_gun, _korig1) * 57.2957795130823;
                 // Ор is the angle at the battery between the observer and the corrected target,
-                // like sup_head in the block above.
-                var pe_popr_exp = Math.Round(head1 - var_u_head, 2);
-                if (pe_popr_exp > 180) { pe_popr_exp = pe_popr_exp - 360; } else if (pe_popr_exp <= -180) { pe_popr_exp = pe_popr_exp + 360; }
+                // as in the block above.
+                var sup_head = Math.Round(head1 - gun_sup_head, 2);
+                if (sup_head > 180) { sup_head = sup_head - 360; } else if (sup_head <= -180) { sup_head = sup_head + 360; }
 
                 // Параметры корректуры    
                 var pe_kurs2 = Math.Round(BRIRERA.Navigate.Course(_gun, _korig1) * 57.2957795130823 - mag_err_curr, 2);
@@ -281,25 +281,25 @@ namespace Spotter
                 var pe_dist2 = Math.Round(BRIRERA.Navigate.Distance(_gun, _korig1), 0);
 
                 // Параметры дистанции
-                var heady = BRIRERA.Navigate.Heading(_gun, _exp) * 57.2957795130823;
-                var unknow_dist = Math.Round(BRIRERA.Navigate.Distance(_gun, _exp), 0);         // Дист от батареи до взрыва
+                var gun_exp_head = BRIRERA.Navigate.Heading(_gun, _exp) * 57.2957795130823;
+                var gun_exp_dist = Math.Round(BRIRERA.Navigate.Distance(_gun, _exp), 0);         // Дист от батареи до взрыва
 
                 // Параметры поправки                    
-                var pe_popr_dist = Math.Round(head1 - heady, 2);                                     // Направление на разрыв
-                if (pe_popr_dist > 180) { pe_popr_dist = pe_popr_dist - 360; } else if (pe_popr_dist <= -180) { pe_popr_dist = pe_popr_dist + 360; }
+                var pe_popr_exp = Math.Round(head1 - gun_exp_head, 2);                                     // Направление на разрыв
+                if (pe_popr_exp > 180) { pe_popr_exp = pe_popr_exp - 360; } else if (pe_popr_exp <= -180) { pe_popr_exp = pe_popr_exp + 360; }
                 var pe_popr = (pe_kurs2 - main_dir);                                     // Направление             
                 if (pe_popr > 180) { pe_popr = pe_popr - 360; } else if (pe_popr <= -180) { pe_popr = pe_popr + 360; }
                 pe_popr = Math.Round(pe_popr, 2);
                 // Range from the battery to the corrected target minus range from the battery to
                 // the burst. A positive value, or zero, is shown as Дальше.
-                var pe_popr_dispers = pe_dist2 - unknow_dist;                         // Дистанция на разрыв                
+                var pe_popr_dist = pe_dist2 - gun_exp_dist;                         // Дистанция на разрыв                
 
                 // Вывод окно
                 var _str = $"{list_gun[num_gun_act].Label}"
                     + $" (время полета {list_fly_time[num_gun_act]} сек.)"
-                    + $"{out0}{pe_kurs2}° │ {pe_head2}° {BRIRERA.Convertor.ToThousand(pe_head2)} │ Дальность {pe_dist2}м "
+                    + $"{out_am}{pe_kurs2}° │ {pe_head2}° {BRIRERA.Convertor.ToThousand(pe_head2)} │ Дальность {pe_dist2}м "
                     + $"\n ОН = {BRIRERA.Convertor.ToThousand(main_dir)} » {pe_popr}° {BRIRERA.Convertor.ToThousand(pe_popr)}"
-                    + $"\n Ор » {pe_popr_exp}° {BRIRERA.Convertor.ToThousand(pe_popr_exp)}";
+                    + $"\n Ор » {sup_head}° {BRIRERA.Convertor.ToThousand(sup_head)}";
                 label_sup.Text = _str;
 
                 // Вывод выносов
@@ -313,8 +313,8 @@ namespace Spotter
 
                 // Вывод поправок C корр
                 var out_corr = $"";
-                if (pe_popr_dist >= 0) { out_corr = $" ∆ » Право {Math.Abs(pe_popr_dist)}° {BRIRERA.Convertor.ToThousand(pe_popr_dist)}"; if (pe_popr_dispers >= 0) { out_corr = out_corr + $" │ Дальше {pe_popr_dispers}м "; } else { out_corr = out_corr + $" │ Ближе {Math.Abs(pe_popr_dispers)}м "; } }
-                else { out_corr = out_corr + $" ∆ » Лево {Math.Abs(pe_popr_dist)}° {BRIRERA.Convertor.ToThousand(pe_popr_dist)}"; if (pe_popr_dispers >= 0) { out_corr = out_corr + $" │ Дальше {pe_popr_dispers}м "; } else { out_corr = out_corr + $" │ Ближе {Math.Abs(pe_popr_dispers)}м "; } }
+                if (pe_popr_exp >= 0) { out_corr = $" ∆ » Право {Math.Abs(pe_popr_exp)}° {BRIRERA.Convertor.ToThousand(pe_popr_exp)}"; if (pe_popr_dist >= 0) { out_corr = out_corr + $" │ Дальше {pe_popr_dist}м "; } else { out_corr = out_corr + $" │ Ближе {Math.Abs(pe_popr_dist)}м "; } }
+                else { out_corr = out_corr + $" ∆ » Лево {Math.Abs(pe_popr_exp)}° {BRIRERA.Convertor.ToThousand(pe_popr_exp)}"; if (pe_popr_dist >= 0) { out_corr = out_corr + $" │ Дальше {pe_popr_dist}м "; } else { out_corr = out_corr + $" │ Ближе {Math.Abs(pe_popr_dist)}м "; } }
 
                 label_corr.Text = $"{out_corr}";
             }
@@ -376,7 +376,7 @@ namespace Spotter
         private void CirclesDraw()
         {
             // All rings are centred on position_aim. Their radii are the distances covered in 5 to
-            // 50 seconds, which TimaLabelUpdate works out.
+            // 50 seconds, which TimeLabelUpdate works out.
             mapView.Circles.Clear();
 
             var circle_one = new Circle()
@@ -438,7 +438,7 @@ namespace Spotter
         /// <summary>
         /// Обновление таблицы времени
         /// </summary>
-        private void TimaLabelUpdate()
+        private void TimeLabelUpdate()
         {
             // A time of zero would divide by zero. The label is reset, and the ring distances keep
             // their last values.

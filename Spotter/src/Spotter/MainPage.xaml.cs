@@ -305,14 +305,14 @@ namespace Spotter
 
                 SolveInfo();
                 PinsDraw();
-                TimaLabelUpdate();
+                TimeLabelUpdate();
             }
 
             // The label is only recomputed for a target when both the start and stop timer pins
             // exist.
             if (e.Pin.Icon.BundleName == "aim" && list_time.Count > 1)
             {
-                TimaLabelUpdate();
+                TimeLabelUpdate();
             }
         }
 
@@ -326,10 +326,10 @@ namespace Spotter
             if (csharpMap.VisibleRegion != null)
             {
                 // Перевод координат цели из WGS-84 в СК-42
-                var zAIM_WGS84 = Navigate.RebaseCoGSOFA(new PointGeo(csharpMap.VisibleRegion.Center.Latitude / RADTODEG, csharpMap.VisibleRegion.Center.Longitude / RADTODEG, 0), WGS84PZ90);
-                var aAIM_SK42 = Navigate.RebaseCoGSOFA(zAIM_WGS84, PZ90SK42);
+                var zAIM_PZ90 = Navigate.RebaseCoGSOFA(new PointGeo(csharpMap.VisibleRegion.Center.Latitude / RADTODEG, csharpMap.VisibleRegion.Center.Longitude / RADTODEG, 0), WGS84PZ90);
+                var aAIM_SK42 = Navigate.RebaseCoGSOFA(zAIM_PZ90, PZ90SK42);
 
-                label_coord.Text = Convertor.DectoDeg(zAIM_WGS84.Latitude * RADTODEG, zAIM_WGS84.Longitude * RADTODEG) + "\n" + Navigate.LatLngtoKryuger(aAIM_SK42.Latitude * RADTODEG, aAIM_SK42.Longitude * RADTODEG);
+                label_coord.Text = Convertor.DectoDeg(zAIM_PZ90.Latitude * RADTODEG, zAIM_PZ90.Longitude * RADTODEG) + "\n" + Navigate.LatLngtoKryuger(aAIM_SK42.Latitude * RADTODEG, aAIM_SK42.Longitude * RADTODEG);
             }
         }
 
@@ -431,7 +431,7 @@ namespace Spotter
                 // The flight label is refreshed only once both start and stop pins are present.
                 if (list_time.Count > 1)
                 {
-                    TimaLabelUpdate();
+                    TimeLabelUpdate();
                 }
             }
         }
@@ -513,7 +513,7 @@ namespace Spotter
 
             SolveInfo();
             PinsDraw();
-            TimaLabelUpdate();
+            TimeLabelUpdate();
         }
 
 
@@ -526,7 +526,7 @@ namespace Spotter
                 list_fly_time[num_gun_act] = prefGunPage.fly_time;
             
                 SolveInfo();
-                TimaLabelUpdate();
+                TimeLabelUpdate();
 			}
         }
 
@@ -588,7 +588,7 @@ namespace Spotter
 
                 SolveInfo();
                 PinsDraw();
-                TimaLabelUpdate();
+                TimeLabelUpdate();
             }
         }
 
