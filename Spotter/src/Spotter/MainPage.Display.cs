@@ -40,7 +40,7 @@ namespace Spotter
                 if (_aim == null || _exp == null)
                     return;
                 // Ам = угол на разрыв - МС учета курса магнит
-                var r_am = BRIRERA.Navigate.Course(_aim, _exp) - (mag_err_curr * 0.017453292519943);
+                var r_am = BRIRERA.Navigate.Course(_aim, _exp) - (mag_err_curr / RADTODEG);
 
                 // Если курс будет равно 360 сделать его равным 0
                 if (r_am == 360)
@@ -101,8 +101,8 @@ namespace Spotter
                 // Course and Heading return radians and are turned into degrees before the
                 // magnetic error, in degrees, is taken away. The result is rounded to 0.01° and
                 // wrapped into [0, 360).
-                var pe_kurs2 = Math.Round(BRIRERA.Navigate.Course(_gun, _korig2) * 57.2957795130823 - mag_err_curr, 2);
-                var pe_head2 = Math.Round(BRIRERA.Navigate.Heading(_gun, _korig2) * 57.2957795130823 - mag_err_curr, 2);
+                var pe_kurs2 = Math.Round(BRIRERA.Navigate.Course(_gun, _korig2) * RADTODEG - mag_err_curr, 2);
+                var pe_head2 = Math.Round(BRIRERA.Navigate.Heading(_gun, _korig2) * RADTODEG - mag_err_curr, 2);
                 pe_kurs2 = Math.Round((pe_kurs2 + 360) % 360, 2);
                 var pe_dist2 = Math.Round(BRIRERA.Navigate.Distance(_gun, _korig2), 0);
 
@@ -135,7 +135,7 @@ namespace Spotter
                 // Получить координаты корректуры
                 var _korig1 = BRIRERA.Navigate.Koriolis(_gun, _aim, list_fly_time[num_gun_act]);
                 // Ам = угол на разрыв - МС учета курса магнит
-                var r_am = BRIRERA.Navigate.Course(_aim, _exp) - (mag_err_curr * 0.017453292519943);
+                var r_am = BRIRERA.Navigate.Course(_aim, _exp) - (mag_err_curr / RADTODEG);
                 // Если курс будет равно 360 сделать его равным 0
                 if (r_am == 360)
                     r_am = 0;
@@ -143,8 +143,8 @@ namespace Spotter
                 var dist = Math.Round(BRIRERA.Navigate.Distance(_aim, _exp), 0);
 
                 // Получить направление и дистанцию на корригированной цель
-                var pe_kurs2 = Math.Round(BRIRERA.Navigate.Course(_gun, _korig1) * 57.2957795130823 - mag_err_curr, 2);
-                var pe_head2 = Math.Round(BRIRERA.Navigate.Heading(_gun, _korig1) * 57.2957795130823 - mag_err_curr, 2);
+                var pe_kurs2 = Math.Round(BRIRERA.Navigate.Course(_gun, _korig1) * RADTODEG - mag_err_curr, 2);
+                var pe_head2 = Math.Round(BRIRERA.Navigate.Heading(_gun, _korig1) * RADTODEG - mag_err_curr, 2);
                 pe_kurs2 = Math.Round((pe_kurs2 + 360) % 360, 2);
                 var pe_dist2 = Math.Round(BRIRERA.Navigate.Distance(_gun, _korig1), 0);
 
@@ -154,10 +154,10 @@ namespace Spotter
                 var r_v = Math.Round(dist * Math.Sin(r_am), 0); /*10. Формула выноса*/
 
                 // Параметры поправки к разрыву
-                var gun_exp_head = BRIRERA.Navigate.Heading(_gun, _exp) * 57.2957795130823;
+                var gun_exp_head = BRIRERA.Navigate.Heading(_gun, _exp) * RADTODEG;
                 // Both headings are in degrees without the magnetic error. The error would cancel
                 // in the difference anyway.
-                var pe_head1 = BRIRERA.Navigate.Heading(_gun, _korig1) * 57.2957795130823;
+                var pe_head1 = BRIRERA.Navigate.Heading(_gun, _korig1) * RADTODEG;
                 var gun_exp_dist = Math.Round(BRIRERA.Navigate.Distance(_gun, _exp), 0);
                 // The value is rounded before it is wrapped, and line 167 uses its sign. Zero or
                 // above is shown as Право, below zero as Лево.
@@ -209,16 +209,16 @@ namespace Spotter
 
                 // Получить направление и дистанцию на корригированной цель
                 var _korig2 = BRIRERA.Navigate.Koriolis(_gun, _aim, list_fly_time[num_gun_act]);
-                var pe_kurs2 = Math.Round(BRIRERA.Navigate.Course(_gun, _korig2) * 57.2957795130823 - mag_err_curr, 2);
-                var pe_head2 = Math.Round(BRIRERA.Navigate.Heading(_gun, _korig2) * 57.2957795130823 - mag_err_curr, 2);
+                var pe_kurs2 = Math.Round(BRIRERA.Navigate.Course(_gun, _korig2) * RADTODEG - mag_err_curr, 2);
+                var pe_head2 = Math.Round(BRIRERA.Navigate.Heading(_gun, _korig2) * RADTODEG - mag_err_curr, 2);
                 pe_kurs2 = Math.Round((pe_kurs2 + 360) % 360, 2);
                 var pe_dist2 = Math.Round(BRIRERA.Navigate.Distance(_gun, _korig2), 0);
 
                 // Параметры наблюдателя
-                var gun_sup_head = BRIRERA.Navigate.Heading(_gun, _sup) * 57.2957795130823;  // Точный КОП наблюдателя от батареи в динах и град.                
+                var gun_sup_head = BRIRERA.Navigate.Heading(_gun, _sup) * RADTODEG;  // Точный КОП наблюдателя от батареи в динах и град.                
                 // The angle at the battery between the line to the observer and the line to the
                 // corrected target, wrapped to (-180, 180] at line 191.
-                var sup_head = Math.Round((BRIRERA.Navigate.Heading(_gun, _korig2) * 57.2957795130823) - gun_sup_head, 2);                     // КОП наблюдателя от батареи в град. ПРЯМОЙ
+                var sup_head = Math.Round((BRIRERA.Navigate.Heading(_gun, _korig2) * RADTODEG) - gun_sup_head, 2);                     // КОП наблюдателя от батареи в град. ПРЯМОЙ
                 if (sup_head > 180) { sup_head = sup_head - 360; } else if (sup_head <= -180) { sup_head = sup_head + 360; }
 
                 // Результативная поправка
@@ -252,7 +252,7 @@ namespace Spotter
                 var _korig1 = BRIRERA.Navigate.Koriolis(_gun, _aim, list_fly_time[num_gun_act]);
 
                 // Ам = угол на разрыв - МС учета курса магнит
-                var r_am = BRIRERA.Navigate.Course(_aim, _exp) - (mag_err_curr * 0.017453292519943);
+                var r_am = BRIRERA.Navigate.Course(_aim, _exp) - (mag_err_curr / RADTODEG);
 
                 // Если курс будет равно 360 сделать его равным 0
                 if (r_am == 360)
@@ -267,21 +267,21 @@ namespace Spotter
                 var r_v = Math.Round(dist * Math.Sin(r_am), 0); /*10. Формула выноса*/
 
                 // Параметры поправки к разрыву
-                var gun_sup_head = BRIRERA.Navigate.Heading(_gun, _sup) * 57.2957795130823;     // Параметры наблюдателя
-                var head1 = BRIRERA.Navigate.Heading(_gun, _korig1) * 57.2957795130823;
+                var gun_sup_head = BRIRERA.Navigate.Heading(_gun, _sup) * RADTODEG;     // Параметры наблюдателя
+                var head1 = BRIRERA.Navigate.Heading(_gun, _korig1) * RADTODEG;
                 // Ор is the angle at the battery between the observer and the corrected target,
                 // as in the block above.
                 var sup_head = Math.Round(head1 - gun_sup_head, 2);
                 if (sup_head > 180) { sup_head = sup_head - 360; } else if (sup_head <= -180) { sup_head = sup_head + 360; }
 
                 // Параметры корректуры    
-                var pe_kurs2 = Math.Round(BRIRERA.Navigate.Course(_gun, _korig1) * 57.2957795130823 - mag_err_curr, 2);
-                var pe_head2 = Math.Round(BRIRERA.Navigate.Heading(_gun, _korig1) * 57.2957795130823 - mag_err_curr, 2);
+                var pe_kurs2 = Math.Round(BRIRERA.Navigate.Course(_gun, _korig1) * RADTODEG - mag_err_curr, 2);
+                var pe_head2 = Math.Round(BRIRERA.Navigate.Heading(_gun, _korig1) * RADTODEG - mag_err_curr, 2);
                 pe_kurs2 = Math.Round((pe_kurs2 + 360) % 360, 2);
                 var pe_dist2 = Math.Round(BRIRERA.Navigate.Distance(_gun, _korig1), 0);
 
                 // Параметры дистанции
-                var gun_exp_head = BRIRERA.Navigate.Heading(_gun, _exp) * 57.2957795130823;
+                var gun_exp_head = BRIRERA.Navigate.Heading(_gun, _exp) * RADTODEG;
                 var gun_exp_dist = Math.Round(BRIRERA.Navigate.Distance(_gun, _exp), 0);         // Дист от батареи до взрыва
 
                 // Параметры поправки                    
