@@ -60,8 +60,8 @@ namespace Spotter
 
                 // Вывод выносов
                 var out_vin = $" НЗР » ";
-                // A zero offset counts as North, and at line 58 as East. The label shows only the
-                // magnitude and puts the sign into the direction word.
+                // A zero offset counts as North, or as East. The label shows only the magnitude and
+                // puts the sign into the direction word.
                 if (r_s >= 0) { out_vin += $"Север "; } else { out_vin += $"Юг "; }
                 out_vin += $"{Math.Abs(r_s)}м │";
                 if (r_v >= 0) { out_vin += $" Восток "; } else { out_vin += $" Запад "; }
@@ -159,8 +159,8 @@ namespace Spotter
                 // in the difference anyway.
                 var pe_head1 = BRIRERA.Navigate.Heading(_gun, _korig1) * RADTODEG;
                 var gun_exp_dist = Math.Round(BRIRERA.Navigate.Distance(_gun, _exp), 0);
-                // The value is rounded before it is wrapped, and line 167 uses its sign. Zero or
-                // above is shown as Право, below zero as Лево.
+                // The value is rounded before it is wrapped, and the output below uses its sign.
+                // Zero or above is shown as Право, below zero as Лево.
                 var pe_popr_exp = Math.Round(pe_head1 - gun_exp_head, 2);
                 if (pe_popr_exp > 180) { pe_popr_exp = pe_popr_exp - 360; } else if (pe_popr_exp <= -180) { pe_popr_exp = pe_popr_exp + 360; }
 
@@ -217,7 +217,7 @@ namespace Spotter
                 // Параметры наблюдателя
                 var gun_sup_head = BRIRERA.Navigate.Heading(_gun, _sup) * RADTODEG;  // Точный КОП наблюдателя от батареи в динах и град.                
                 // The angle at the battery between the line to the observer and the line to the
-                // corrected target, wrapped to (-180, 180] at line 191.
+                // corrected target, wrapped to (-180, 180] on the next line.
                 var sup_head = Math.Round((BRIRERA.Navigate.Heading(_gun, _korig2) * RADTODEG) - gun_sup_head, 2);                     // КОП наблюдателя от батареи в град. ПРЯМОЙ
                 if (sup_head > 180) { sup_head = sup_head - 360; } else if (sup_head <= -180) { sup_head = sup_head + 360; }
 

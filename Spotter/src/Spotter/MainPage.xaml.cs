@@ -153,7 +153,7 @@ namespace Spotter
                     PinsDraw();
                 }
             });
-            // Долгое нажатие exp, очистка позиции эксперта
+            // Долгое нажатие exp, очистка позиций разрывов
             expLongPress = new Command(() =>
             {
                 list_exp.Clear();
@@ -190,7 +190,7 @@ namespace Spotter
                     PinsDraw();
                 }
             });
-            // Долгое нажатие на "ОРУДИЕ", вызов окна настроек орудия выбранного по умолчанию
+            // Долгое нажатие на окно батареи, вызов окна настроек орудия выбранного по умолчанию
             supLongPress = new Command(() =>
             {
                 if (list_gun.Count > 0)
@@ -367,7 +367,7 @@ namespace Spotter
                 label_time.Text = " Время → " + Convert.ToString(Math.Round(time, 1)) + " cек.";
             });
         }
-        // Кнопка поставить эксперта
+        // Кнопка поставить разрыв
         private void Button_exp_Clicked(object sender, EventArgs e)
         {
             // Latitude and longitude in degrees are turned into radians before building the
