@@ -23,7 +23,7 @@ namespace Spotter
         double x;//в метрах
         double y;//в метрах
         int zone;
-        public double main_dir;//основное направление основного зеркала в количестве делений дисплея
+        public double main_dir;//основное направление, в градусах
         
         string deg_lat;
         string min_lat;
@@ -80,20 +80,20 @@ namespace Spotter
             main_dir = main_direct;
 
             // The two WCS transforms are each built from a rotation matrix, an offset vector in
-            // metres and a rate value. Both are used later in Btn_pos_Clicked.
+            // metres and a scale value. Both are used later in Btn_pos_Clicked.
             Mtx m1 = new Mtx(+1.0000000000000000, +2.0410660000021900E-008, +1.7162400000033500E-008,
                              -2.0410660000019900E-008, +0.9999999999999997, +1.1150710000032100E-008,
                              -1.7162400000038700E-008, -1.1150710000031200E-008, +0.9999999999999999);
             Vect v1 = new Vect(+0.013, -0.106, -0.022);//в метрах
-            double speedT = 8.0e-9;
-            PZ90WGS84 = new WCS(m1, v1, speedT);
+            double scale1 = 8.0e-9;
+            PZ90WGS84 = new WCS(m1, v1, scale1);
 
             Mtx m2 = new Mtx(+1.0000000000000000, -3.850439000000110E-006, +1.6796850000005200E-006,
                               3.850439000000110E-006, +1.0000000000000000, -1.1150710000002600E-008,
                              -1.6796850000005300E-006, +1.1150710000081600E-008, +1.0000000000000000);
             Vect v2 = new Vect(23.557, -140.844, -79.778);
-            double speedT2 = -2.28e-7;
-            SK42PZ90 = new WCS(m2,v2,speedT2);
+            double scale2 = -2.28e-7;
+            SK42PZ90 = new WCS(m2,v2,scale2);
 
             //Преобразование координат в градусах в соотв. Координат их в лабале
             Convertor.DectoDeg(Math.Abs(latitude), ref deg_lat, ref min_lat, ref sec_lat);
@@ -159,7 +159,7 @@ namespace Spotter
 
             select_mode = 0;
             // The mode is stored so the next opening of the page restores it.
-            Xamarin.Essentials.Preferences.Set("selectmode", select_mode.ToString());
+            Preferences.Set("selectmode", select_mode.ToString());
         }
         private void Rbtn_krug_CheckedChanged(object sender, CheckedChangedEventArgs e)
         {
@@ -175,11 +175,11 @@ namespace Spotter
             editor_y.IsEnabled = true;
 
             select_mode = 1;
-            Xamarin.Essentials.Preferences.Set("selectmode", select_mode.ToString());
+            Preferences.Set("selectmode", select_mode.ToString());
         }
         /// <summary>
-        /// Any digits typed count as display divisions; all other characters are dropped first, so
-        /// "12-00" is read as 1200. An empty or non-numeric result throws, and the catch leaves
+        /// Any digits typed count as goniometer divisions; all other characters are dropped first,
+        /// so "12-00" is read as 1200. An empty or non-numeric result throws, and the catch leaves
         /// main_dir and the field as they were.
         /// </summary>
         public void Btn_on_Clicked(object sender, EventArgs e)
@@ -198,7 +198,7 @@ namespace Spotter
             catch
             {
 
-            };
+            }
         }
         /// <summary>
         /// The page closes only when every entry parses and passes its range checks. An early
@@ -237,7 +237,7 @@ namespace Spotter
                 double l_latitude = Convertor.DegtoDec(l_lat_deg, l_lat_min, l_lat_sec);
                 double l_longitude = Convertor.DegtoDec(l_lon_deg, l_lon_min, l_lon_sec);
 
-                //Защита от не введения хотя бы одной e
+                //Защита от не введения хотя бы одного значения
                 if (l_latitude == -1000 || l_longitude == -1000)
                 {
                     return;
