@@ -1,5 +1,3 @@
-using Android.Content.Res;
-
 internal sealed class StringHasher
 {
 	internal static uint ComputeStringHash (string s)

@@ -37,10 +37,3 @@ namespace Android.Runtime
         }
     }
 }
-
-namespace Android.Content.Res
-{
-    public sealed class Resources
-    {
-    }
-}

@@ -45,8 +45,7 @@ namespace Spotter
         {
             try
             {
-                string str =editor_fly_time.Text;
-                fly_time =Math.Round( Math.Abs(Convert.ToDouble(str)),1);
+                fly_time = Math.Round(Math.Abs(Convert.ToDouble(editor_fly_time.Text)), 1);
                 Navigation.PopAsync();
             }
             catch { }
