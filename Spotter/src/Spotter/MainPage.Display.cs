@@ -50,9 +50,9 @@ namespace Spotter
                 var dist = Math.Round(BRIRERA.Navigate.Distance(_aim, _exp), 0);
 
                 // Вынос на север [округлить без дес.знака]
-                var r_s = Math.Round(dist * Math.Cos(r_am), 0); /*10. Формула выноса*/
+                var r_s = Math.Round(dist * Math.Cos(r_am), 0); /* Формула выноса */
                 // Вынос на восток [округлить без дес.знака]
-                var r_v = Math.Round(dist * Math.Sin(r_am), 0); /*10. Формула выноса*/
+                var r_v = Math.Round(dist * Math.Sin(r_am), 0); /* Формула выноса */
 
                 // A plain target-and-burst pair has no battery, so there is no aiming line to
                 // show.
@@ -149,9 +149,9 @@ namespace Spotter
                 var pe_dist2 = Math.Round(BRIRERA.Navigate.Distance(_gun, _korig1), 0);
 
                 // Вынос на север [округлить без дес.знака]
-                var r_s = Math.Round(dist * Math.Cos(r_am), 0); /*10. Формула выноса*/
+                var r_s = Math.Round(dist * Math.Cos(r_am), 0); /* Формула выноса */
                 // Вынос на восток [округлить без дес.знака]
-                var r_v = Math.Round(dist * Math.Sin(r_am), 0); /*10. Формула выноса*/
+                var r_v = Math.Round(dist * Math.Sin(r_am), 0); /* Формула выноса */
 
                 // Параметры поправки к разрыву
                 var gun_exp_head = BRIRERA.Navigate.Heading(_gun, _exp) * RADTODEG;
@@ -262,16 +262,16 @@ namespace Spotter
                 var dist = Math.Round(BRIRERA.Navigate.Distance(_aim, _exp), 0);
 
                 // Вынос на север [округлить без дес.знака]
-                var r_s = Math.Round(dist * Math.Cos(r_am), 0); /*10. Формула выноса*/
+                var r_s = Math.Round(dist * Math.Cos(r_am), 0); /* Формула выноса */
                 // Вынос на восток [округлить без дес.знака]
-                var r_v = Math.Round(dist * Math.Sin(r_am), 0); /*10. Формула выноса*/
+                var r_v = Math.Round(dist * Math.Sin(r_am), 0); /* Формула выноса */
 
                 // Параметры поправки к разрыву
                 var gun_sup_head = BRIRERA.Navigate.Heading(_gun, _sup) * RADTODEG;     // Параметры наблюдателя
-                var head1 = BRIRERA.Navigate.Heading(_gun, _korig1) * RADTODEG;
+                var pe_head1 = BRIRERA.Navigate.Heading(_gun, _korig1) * RADTODEG;
                 // Ор is the angle at the battery between the observer and the corrected target,
                 // as in the block above.
-                var sup_head = Math.Round(head1 - gun_sup_head, 2);
+                var sup_head = Math.Round(pe_head1 - gun_sup_head, 2);
                 if (sup_head > 180) { sup_head = sup_head - 360; } else if (sup_head <= -180) { sup_head = sup_head + 360; }
 
                 // Параметры корректуры    
@@ -285,7 +285,7 @@ namespace Spotter
                 var gun_exp_dist = Math.Round(BRIRERA.Navigate.Distance(_gun, _exp), 0);         // Дист от батареи до взрыва
 
                 // Параметры поправки                    
-                var pe_popr_exp = Math.Round(head1 - gun_exp_head, 2);                                     // Направление на разрыв
+                var pe_popr_exp = Math.Round(pe_head1 - gun_exp_head, 2);                                     // Направление на разрыв
                 if (pe_popr_exp > 180) { pe_popr_exp = pe_popr_exp - 360; } else if (pe_popr_exp <= -180) { pe_popr_exp = pe_popr_exp + 360; }
                 var pe_popr = (pe_kurs2 - main_dir);                                     // Направление             
                 if (pe_popr > 180) { pe_popr = pe_popr - 360; } else if (pe_popr <= -180) { pe_popr = pe_popr + 360; }

@@ -321,12 +321,12 @@ namespace Spotter
         [Obsolete]
         private void mapView_PropertyChanging(object sender, Xamarin.Forms.PropertyChangingEventArgs e)
         {
-            Map csharpMap = (Map)sender;
+            Map map = (Map)sender;
 
-            if (csharpMap.VisibleRegion != null)
+            if (map.VisibleRegion != null)
             {
                 // Перевод координат цели из WGS-84 в СК-42
-                var zAIM_PZ90 = Navigate.RebaseCoGSOFA(new PointGeo(csharpMap.VisibleRegion.Center.Latitude / RADTODEG, csharpMap.VisibleRegion.Center.Longitude / RADTODEG, 0), WGS84PZ90);
+                var zAIM_PZ90 = Navigate.RebaseCoGSOFA(new PointGeo(map.VisibleRegion.Center.Latitude / RADTODEG, map.VisibleRegion.Center.Longitude / RADTODEG, 0), WGS84PZ90);
                 var aAIM_SK42 = Navigate.RebaseCoGSOFA(zAIM_PZ90, PZ90SK42);
 
                 label_coord.Text = Convertor.DectoDeg(zAIM_PZ90.Latitude * RADTODEG, zAIM_PZ90.Longitude * RADTODEG) + "\n" + Navigate.LatLngtoKryuger(aAIM_SK42.Latitude * RADTODEG, aAIM_SK42.Longitude * RADTODEG);
@@ -337,17 +337,17 @@ namespace Spotter
         [Obsolete]
         private void mapView_PropertyChanged(object sender, System.ComponentModel.PropertyChangedEventArgs e)
         {
-            Map csharpMap = (Map)sender;
+            Map map = (Map)sender;
 
-            if (csharpMap.VisibleRegion != null)
+            if (map.VisibleRegion != null)
             {
                 // The centre, radius and bearing saved here are the values that the marker buttons
                 // use as the position for new pins and that OnDisappearing persists.
-                latitude_curr = csharpMap.VisibleRegion.Center.Latitude;
-                longitude_curr = csharpMap.VisibleRegion.Center.Longitude;
+                latitude_curr = map.VisibleRegion.Center.Latitude;
+                longitude_curr = map.VisibleRegion.Center.Longitude;
                 position_curr = new Position(latitude_curr, longitude_curr);
 
-                radiusmap_curr = csharpMap.VisibleRegion.Radius.Kilometers;
+                radiusmap_curr = map.VisibleRegion.Radius.Kilometers;
                 bearing_curr = mapView.CameraPosition.Bearing;
 
                 label_bearing.Text = " " + Convert.ToString(Math.Round(bearing_curr, 1)) + "° ";
